@@ -1,0 +1,6 @@
+namespace ParticleManLibrary.Entities.Components.Spatial.Graphics {
+    public enum ParticleLife {
+        Opacity,
+        Velocity
+    }
+}

@@ -1,0 +1,9 @@
+namespace ParticleManLibrary.Entities.Components.Spatial.Graphics {
+    public enum ParticleQuadrant {
+        Any,
+        One,
+        Two,
+        Three,
+        Four
+    }
+}

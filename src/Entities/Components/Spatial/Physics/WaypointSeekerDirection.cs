@@ -1,0 +1,8 @@
+namespace ParticleManLibrary.Entities.Components.Spatial.Physics {
+    public enum WaypointSeekerDirection {
+        Up,
+        Down,
+        Left,
+        Right
+    }
+}

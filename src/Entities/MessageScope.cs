@@ -1,0 +1,6 @@
+namespace ParticleManLibrary.Entities {
+    public enum MessageScope {
+        IntraEntity,
+        InterEntity
+    }
+}
