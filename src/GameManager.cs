@@ -12,7 +12,6 @@ using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -21,14 +20,9 @@ using Microsoft.Xna.Framework.Media;
 using FarseerPhysics.Dynamics;
 
 using ParticleManLibrary.Entities;
-using ParticleManLibrary.Entities.Components.Graphical;
-using ParticleManLibrary.Entities.Components.Physical;
 using ParticleManLibrary.Entities.Components.Spatial;
-using ParticleManLibrary.Entities.Components.Spatial.Animation;
 using ParticleManLibrary.Entities.Components.Spatial.Physics;
-using ParticleManLibrary.Entities.Components.Spatial.Transform;
 using ParticleManLibrary.Entities.Components.Special;
-using ParticleManLibrary.Screens;
 #endregion
 
 namespace ParticleManLibrary

@@ -1,5 +1,4 @@
 using System;
-using ExEn;
 
 namespace ParticleManLibrary
 {

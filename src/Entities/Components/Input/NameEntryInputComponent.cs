@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using ExEn;
 
 namespace ParticleManLibrary.Entities.Components.Input
 {

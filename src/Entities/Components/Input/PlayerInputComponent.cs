@@ -3,9 +3,6 @@ using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Entities;
 
 namespace ParticleManLibrary.Entities.Components.Input
 {

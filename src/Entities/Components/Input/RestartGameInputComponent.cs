@@ -2,9 +2,6 @@ using System;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Entities;
 
 namespace ParticleManLibrary.Entities.Components.Input
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-using EnExtensions.Xna.GameTime;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 
-using EnExtensions.Xna.GameTime;
 
 namespace ParticleManLibrary.Entities.Components.Logic {
     public class BossLogicComponent : Component {

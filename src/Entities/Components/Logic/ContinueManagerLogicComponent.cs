@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using ExEn;
 
 namespace ParticleManLibrary.Entities.Components.Logic
 {

@@ -3,9 +3,6 @@ using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Entities;
 namespace ParticleManLibrary.Entities.Components.Logic
 {
     public class FinalBossIntroLogicComponent : Component

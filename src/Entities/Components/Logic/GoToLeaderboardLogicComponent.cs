@@ -2,9 +2,6 @@ using System;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Entities;
 namespace ParticleManLibrary.Entities.Components.Logic
 {
     public class GoToLeaderboardLogicComponent : Component

@@ -1,7 +1,4 @@
 using System.Xml.Linq;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Entities;
 
 namespace ParticleManLibrary.Entities.Components.Special
 {

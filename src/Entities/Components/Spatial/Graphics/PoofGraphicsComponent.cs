@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using ExEn;
 
 namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 {

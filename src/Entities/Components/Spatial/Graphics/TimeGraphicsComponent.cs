@@ -5,10 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using ExEngine;
-using ExEngine.Components;
-using ExEngine.Components.Spatial.Graphics;
-using ExEngine.Entities;
 
 namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 {

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 
 using FarseerPhysics.Factories;
 
-using ParticleManLibrary.Entities.Components.Spatial.Transform;
 #endregion
 
 // The following is for Silverlight

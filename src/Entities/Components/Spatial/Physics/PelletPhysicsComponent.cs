@@ -5,7 +5,6 @@ using FarseerPhysics.Dynamics;
 using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Factories;
 using Microsoft.Xna.Framework;
-using ExEn;
 
 namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 {
