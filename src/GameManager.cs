@@ -181,9 +181,9 @@ namespace ParticleManLibrary
 		/// <summary>
 		/// Creates a new GameManager
 		/// </summary>
-		public GameManager(GraphicsDevice graphicsDevice, ContentManager content, int viewportWidth, int viewportHeight)
+		public GameManager(Game game, GraphicsDevice graphicsDevice, ContentManager content, int viewportWidth, int viewportHeight)
 		{
-            game = new Game();
+            this.game = game;
 			this.graphicsDevice = graphicsDevice;
 			this.content = content;
             this.viewportWidth = viewportWidth;

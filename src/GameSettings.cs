@@ -35,7 +35,7 @@ namespace ParticleManLibrary
             MouseSensitivity = 0;
             AudioPath = "Audio" + GameUtilities.PathSeparator + "Mp3" + GameUtilities.PathSeparator;
 
-            NetworkScoresUri = "http://scores.example/";
+            NetworkScoresUri = "http://localhost:5110/";
             NetworkGameName = "ms-particle-man-web";
 
             if (!NetworkScoresUri.EndsWith("/")) NetworkScoresUri += "/";

@@ -67,8 +67,8 @@ namespace ParticleManLibrary
         public void OnFocusChanged(bool isFocused)
         {
             this.isFocused = isFocused;
-            if (!isFocused && gameManager != null)
-                gameManager.Pause(true);
+            if (gameManager != null)
+                gameManager.Pause(!isFocused);
         }
 
 #endregion
@@ -76,7 +76,7 @@ namespace ParticleManLibrary
 
         protected override void LoadContent()
         {
-            gameManager = new GameManager(GraphicsDevice, Content, width, height);
+            gameManager = new GameManager(this, GraphicsDevice, Content, width, height);
             spriteBatch = new SpriteBatch(GraphicsDevice);
             font = Content.Load<SpriteFont>(GameUtilities.FontPath + "Atari26");
             texture = Content.Load<Texture2D>("Textures" + GameUtilities.PathSeparator + "Solid");
