@@ -10,15 +10,8 @@ using FarseerPhysics.Factories;
 // The following is for Silverlight
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Dynamics.Contacts;
-using FarseerPhysics.Dynamics.Joints;
-using FarseerPhysics.Common;
-using FarseerPhysics.Common.Decomposition;
-using FarseerPhysics.Common.PhysicsLogic;
-using FarseerPhysics.Controllers;
 using FarseerPhysics.Collision;
-using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.Factories;
-using FarseerPhysics.Dynamics.Joints;
 
 namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 {
