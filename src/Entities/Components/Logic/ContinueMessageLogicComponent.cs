@@ -52,6 +52,10 @@ namespace ParticleManLibrary.Entities.Components.Logic
                 {
                     Entity.MessageManager.SendBroadcast(MessageType.ContinueSet, continueScreen);
                 }
+                else if (messageType == "go")
+                {
+                    Entity.MessageManager.SendBroadcast(MessageType.ContinueGo, null);
+                }
 			}
 
 			base.OnUpdate(gameTime);
