@@ -6,18 +6,20 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using XElement = game::System.Xml.Linq.XElement;
+using FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 using ParticleManLibrary;
 using ParticleManLibrary.Entities;
+using ParticleManLibrary.Entities.Components.Spatial.Physics;
 using Xunit;
 
 namespace ParticleManLibrary.Tests
 {
     /// <summary>
     /// The game as its host starts it, on one thread of its own (its window and graphics device belong to it),
-    /// under the virtual display that the tests run in. Tests hand it work with Run.
+    /// under the virtual display that the tests run in. Tests hand it work with Run; the window closes with the test process.
     /// </summary>
-    public class GameHost : IDisposable
+    public class GameHost
     {
         private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         private readonly Thread thread;
@@ -26,6 +28,7 @@ namespace ParticleManLibrary.Tests
         public GameHost()
         {
             thread = new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); });
+            thread.IsBackground = true;
             thread.Start();
             Run(() => { Game = new TestGame(); Game.RunOneFrame(); });
         }
@@ -46,13 +49,6 @@ namespace ParticleManLibrary.Tests
         public void Run(Action action)
         {
             Run(() => { action(); return 0; });
-        }
-
-        public void Dispose()
-        {
-            Run(() => Game.Dispose());
-            work.CompleteAdding();
-            thread.Join();
         }
     }
 
@@ -123,6 +119,22 @@ namespace ParticleManLibrary.Tests
             return new Recorder(new Entity(Messages), types);
         }
 
+        /// <summary>
+        /// Listens to the messages of the given types that the components of the entity holding a T send one another
+        /// </summary>
+        public Recorder ListenTo<T>(params MessageType[] types) where T : Component
+        {
+            return new Recorder(Component<T>().Entity, types, true);
+        }
+
+        /// <summary>
+        /// The physics body of the first component of type T
+        /// </summary>
+        public Body Body<T>() where T : PhysicsComponent
+        {
+            return Get<Body>(Component<T>(), "body");
+        }
+
         public static T Get<T>(object owner, string field)
         {
             for (Type type = owner.GetType(); type != null; type = type.BaseType)
@@ -138,10 +150,20 @@ namespace ParticleManLibrary.Tests
     {
         public List<KeyValuePair<MessageType, object>> Received { get; } = new List<KeyValuePair<MessageType, object>>();
 
-        public Recorder(Entity entity, MessageType[] types) : base(entity, new XElement("Component"))
+        public Recorder(Entity entity, MessageType[] types, bool isMessages = false) : base(entity, new XElement("Component"))
         {
             foreach (MessageType type in types)
-                entity.MessageManager.AddBroadcastListener(type, this);
+            {
+                if (isMessages)
+                    entity.MessageManager.AddMessageListener(type, this);
+                else
+                    entity.MessageManager.AddBroadcastListener(type, this);
+            }
+        }
+
+        public override void ReceiveMessage(MessageType type, object data)
+        {
+            Received.Add(new KeyValuePair<MessageType, object>(type, data));
         }
 
         public override void ReceiveBroadcast(MessageType type, object data)
