@@ -1,11 +1,12 @@
 #!/usr/bin/env python3
 """A plain stand-in for the game's high-score server, on this machine only.
 
-GET /scores/index/<game>            the table, best first: one "name<TAB>score<TAB>MM/dd/yyyy HH:mm:ss" line a score
+GET /scores/index/<game>[?delay=ms]  the table, best first: one "name<TAB>score<TAB>MM/dd/yyyy HH:mm:ss" line a score
 GET /scores/create/<game>?name=&score=&time=&hash=   adds a score, then answers the table
-Each game's table starts as the game's own local table does (5000 down to 500, no names) and keeps ten scores,
-in memory for as long as the server runs. Usage: server.py [port] (default 5110)."""
+Each game's table starts as ten blank entries of 0 points and keeps the top ten, in memory for as long as the
+server runs; an answer waits the delay it is asked for. Usage: server.py [port] (default 5110)."""
 import sys
+import time
 from datetime import datetime
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlparse, parse_qs
@@ -15,7 +16,7 @@ tables = {}
 
 def table(game):
     start = datetime.now().strftime('%m/%d/%Y %H:%M:%S')
-    return tables.setdefault(game, [('', score, start) for score in range(5000, 0, -500)])
+    return tables.setdefault(game, [('', 0, start)] * 10)
 
 
 class Handler(BaseHTTPRequestHandler):
@@ -26,8 +27,9 @@ class Handler(BaseHTTPRequestHandler):
             self.send_error(404)
             return
         scores = table(parts[2])
+        query = parse_qs(url.query)
+        time.sleep(int(query.get('delay', ['0'])[0]) / 1000)
         if parts[1] == 'create':
-            query = parse_qs(url.query)
             scores.append((query['name'][0][:3].upper(), int(query['score'][0]), query['time'][0]))
         scores.sort(key=lambda s: (-s[1], datetime.strptime(s[2], '%m/%d/%Y %H:%M:%S')))
         del scores[10:]
