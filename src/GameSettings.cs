@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Windows;
+using System.Xml;
 
 namespace ParticleManLibrary
 {
@@ -35,10 +38,31 @@ namespace ParticleManLibrary
             MouseSensitivity = 0;
             AudioPath = "Audio" + GameUtilities.PathSeparator + "Mp3" + GameUtilities.PathSeparator;
 
-            NetworkScoresUri = "http://localhost:5110/";
+            NetworkScoresUri = "http://scores.example/";
             NetworkGameName = "ms-particle-man-web";
 
+            filePath = "Content" + GameUtilities.PathSeparator + "Xml" + GameUtilities.PathSeparator + "System" + GameUtilities.PathSeparator + "GameSettings.xml";
+            LoadXml();
+
             if (!NetworkScoresUri.EndsWith("/")) NetworkScoresUri += "/";
+        }
+
+        /// <summary>
+        /// Sets each setting that the settings file holds, by its name
+        /// </summary>
+        protected void LoadXml()
+        {
+            using (XmlReader reader = XmlReader.Create(Application.GetResourceStream(new Uri("/ParticleManLibrary;component/" + filePath, UriKind.Relative)).Stream))
+            {
+                PropertyInfo property;
+                while (!reader.EOF)
+                {
+                    if (reader.NodeType == XmlNodeType.Element && (property = GetType().GetProperty(reader.Name)) != null)
+                        property.SetValue(this, Convert.ChangeType(reader.ReadElementContentAsString(), property.PropertyType, GameUtilities.CultureInfo), null);
+                    else
+                        reader.Read();
+                }
+            }
         }
     }
 }

@@ -108,8 +108,33 @@ namespace ParticleManLibrary.Tests
             {
                 TestGame game = host.Game;
                 LoadTable(game);
-                EnterWithPoints(game, 100);
+                EnterWithPoints(game, 0);
                 Assert.Equal(ScoreboardScreen, game.ScreenNumber);
+            });
+        }
+
+        [Fact]
+        public void WithTheServerDownTheTableStaysEmptyAndTheLeaderboardGoesOn()
+        {
+            host.Run(() =>
+            {
+                TestGame game = host.Game;
+                GameSettings settings = TestGame.Get<GameSettings>(game.Manager, "gameSettings");
+                string uri = settings.NetworkScoresUri;
+                settings.NetworkScoresUri = "http://localhost:5119/";
+                try
+                {
+                    // Ready with no score: the leaderboard shows its error text instead of waiting
+                    HighScoreManager scores = LoadTable(game);
+                    Assert.Equal(0, scores.GetHighScore(0));
+                    game.Load(6);
+                    game.Step(1);
+                    Assert.Equal(6, game.ScreenNumber);
+                }
+                finally
+                {
+                    settings.NetworkScoresUri = uri;
+                }
             });
         }
 
