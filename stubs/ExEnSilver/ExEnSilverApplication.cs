@@ -66,11 +66,11 @@ namespace ExEnSilver
 
     public static class SilverlightFontTranslations
     {
-        private static readonly Dictionary<string, SpriteFontTTF> fonts = new Dictionary<string, SpriteFontTTF>();
-
+        /// <summary>
+        /// ExEn's font translation: MonoGame's content pipeline builds the sprite fonts, so nothing is kept
+        /// </summary>
         public static void Add(string name, SpriteFontTTF font)
         {
-            fonts[name] = font;
         }
     }
 
