@@ -67,5 +67,27 @@ namespace ParticleManLibrary.Tests
                 Assert.Equal(new object[] { 1200, 2 }, answers.Received.Select(r => r.Value));
             });
         }
+
+        [Fact]
+        public void ADeathOnALevelLeavesTheContinueSavedOnArrivingThere()
+        {
+            host.Run(() =>
+            {
+                TestGame game = host.Game;
+                game.Load(871);
+                game.Load(3);
+                Recorder died = game.Listen(MessageType.SubtractLife);
+                game.Messages.SendBroadcast(MessageType.Kill, null);
+                Assert.True(game.StepUntil(() => died.Received.Count == 1, 400));
+                game.Step(1);
+                game.Load(873);
+                game.Step(1);
+                Assert.Equal(3, game.ScreenNumber);
+
+                Recorder answers = game.Listen(MessageType.LivesResponse);
+                game.Messages.SendBroadcast(MessageType.LivesRequest, null);
+                Assert.Equal(new object[] { 3 }, answers.Received.Select(r => r.Value));
+            });
+        }
     }
 }
