@@ -1,6 +1,10 @@
+using System;
 using System.Linq;
 using FarseerPhysics.Dynamics;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using ParticleManLibrary.Entities;
+using ParticleManLibrary.Entities.Components.Spatial.Graphics;
 using ParticleManLibrary.Entities.Components.Spatial.Physics;
 using Xunit;
 
@@ -28,6 +32,52 @@ namespace ParticleManLibrary.Tests
                 Assert.True(game.StepUntil(() => merge.Received.Count == 2, 600));
                 Assert.Equal(new[] { MessageType.ParticlesMerging, MessageType.ParticlesMerged }, merge.Received.Select(r => r.Key));
                 Assert.Equal(new[] { MessageType.Hide, MessageType.Show }, shown.Received.Select(r => r.Key));
+            });
+        }
+
+        [Fact]
+        public void ASecondBreakWhileTheFirstGoesInReformsThePlayerStill()
+        {
+            host.Run(() =>
+            {
+                TestGame game = host.Game;
+                game.Load(867);
+                Recorder merge = game.Listen(MessageType.ParticlesMerging, MessageType.ParticlesMerged);
+                Assert.True(game.StepUntil(() => merge.Received.Count == 1, 600));
+                game.Messages.SendBroadcast(MessageType.BossCollisionFinal, null);
+                Assert.True(game.StepUntil(() => merge.Received.Count == 3, 600));
+                Assert.Equal(new[] { MessageType.ParticlesMerging, MessageType.ParticlesMerging, MessageType.ParticlesMerged }, merge.Received.Select(r => r.Key));
+            });
+        }
+
+        [Fact]
+        public void AParticleFadesAsItAges()
+        {
+            host.Run(() =>
+            {
+                GraphicsDevice device = host.Game.GraphicsDevice;
+                Texture2D white = new Texture2D(device, 1, 1);
+                white.SetData(new[] { Color.White });
+                SpriteBatch spriteBatch = new SpriteBatch(device);
+                ParticleSettings settings = new ParticleSettings(Vector2.Zero) { IsPositionCenter = false, SizeMin = 14, SizeMax = 14, UseManualVelocity = true,
+                    LifeSpanMin = TimeSpan.FromMilliseconds(1000), LifeSpanMax = TimeSpan.FromMilliseconds(1000) };
+                Particle particle = new Particle(spriteBatch, white, Color.White, settings);
+                particle.Update(new SimpleGameTime(false) { ElapsedGameTime = TimeSpan.FromMilliseconds(500) });
+                particle.Update(new SimpleGameTime { ElapsedGameTime = TimeSpan.Zero });
+
+                // Half its life gone, it is drawn at three quarters of its opacity
+                using (RenderTarget2D target = new RenderTarget2D(device, 1, 1))
+                {
+                    device.SetRenderTarget(target);
+                    device.Clear(Color.Black);
+                    spriteBatch.Begin();
+                    particle.Draw(new SimpleGameTime());
+                    spriteBatch.End();
+                    device.SetRenderTarget(null);
+                    Color[] pixel = new Color[1];
+                    target.GetData(pixel);
+                    Assert.InRange(pixel[0].R, 189, 193);
+                }
             });
         }
 

@@ -328,7 +328,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 		{
 			if (!IsDead)
 			{
-				spriteBatch.Draw(texture, position, null, color, 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0.0f);
+				spriteBatch.Draw(texture, position, null, color * alpha, 0.0f, Vector2.Zero, scale, SpriteEffects.None, 0.0f);
 			}
 		}
 	}

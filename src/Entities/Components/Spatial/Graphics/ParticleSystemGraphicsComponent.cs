@@ -48,7 +48,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 
 		#region Update and Draw Methods
 		/// <summary>
-		/// Updates the particles, drops the dead ones, and sends the paired ones in once they are all out
+		/// Updates the particles, drops the dead ones, and sends the paired ones that are out in once none is still going out
 		/// </summary>
 		/// <param name="gameTime">The game's time</param>
 		protected override void OnUpdate(SimpleGameTime gameTime)
@@ -58,11 +58,13 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 
 			if (mergingParticles.Count > 0)
 			{
-				if (mergingParticles.TrueForAll(x => x.ParticleState == ParticleState.Out))
+				// Pairs that arrive later go in once they too are out, while the earlier ones go in or are done
+				List<Particle> outParticles = mergingParticles.FindAll(x => x.ParticleState == ParticleState.Out);
+				if (outParticles.Count > 0 && !mergingParticles.Exists(x => x.ParticleState == ParticleState.GoingOut))
 				{
 					// The merge place is the top left of where the particles go in
-					Vector2 place = mergingParticles[0].InPosition;
-					foreach (Particle particle in mergingParticles)
+					Vector2 place = outParticles[0].InPosition;
+					foreach (Particle particle in outParticles)
 					{
 						particle.ParticleState = ParticleState.GoingIn;
 						place = Vector2.Min(place, particle.InPosition);
