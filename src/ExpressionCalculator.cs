@@ -98,8 +98,8 @@ namespace ParticleManLibrary
                 //if this character is not a number it means it is an operator in the setence
                 if( !Char.IsNumber( expression[i] ) )
                 {
-                    //if we're at least one character in
-                    if( i > 0 )
+                    //if we're at least one character past the last operator
+                    if( i > start )
                     {
                         //do the calculation
                         calc = Int32.Parse( expression.Substring( start, i - start ) );
@@ -107,11 +107,13 @@ namespace ParticleManLibrary
                             remainder += calc;
                         else
                             remainder -= calc;
+                        isPlus = true;
                     }
                     
                     //update positions
+                    //an operator right after another one, such as a bracket's negative result, is that number's sign
                     start = i + 1;
-                    isPlus = expression[i] == '+';
+                    isPlus = ( expression[i] == '+' ) == isPlus;
                 }
             }
 

@@ -38,6 +38,13 @@ namespace ParticleManLibrary.Tests
             }
         }
 
+        [Fact]
+        public void ABracketThatComesOutNegativeGivesItsSignToTheNumber()
+        {
+            ExpressionCalculator calculator = new ExpressionCalculator(960, 720, Microsoft.Xna.Framework.Matrix.Identity);
+            Assert.Equal(1030, calculator.Calculate("PlayWidth - (PlayLeft - 70)"));
+        }
+
         /// <summary>
         /// Every component type that screens build is placed where it does its job (GameManager makes its own)
         /// </summary>
