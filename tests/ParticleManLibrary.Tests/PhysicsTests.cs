@@ -9,7 +9,7 @@ using Xunit;
 namespace ParticleManLibrary.Tests
 {
     /// <summary>
-    /// The player against each kind of object, each on a screen of its own where the player rolls right at it
+    /// The player against each kind of object, each on a screen of its own where the player rolls at it
     /// </summary>
     [Collection("Game")]
     public class PhysicsTests
@@ -29,8 +29,13 @@ namespace ParticleManLibrary.Tests
                 TestGame game = host.Game;
                 game.Load(860);
                 Body player = game.Body<PlayerPhysicsComponent>();
+                Recorder directions = game.ListenTo<PlayerPhysicsComponent>(MessageType.DirectionXChanged, MessageType.DirectionYChanged);
                 Assert.True(player.LinearVelocity.X > 0);
                 Assert.True(game.StepUntil(() => player.LinearVelocity.X < 0, 60));
+
+                // It rolled into a corner, so it turned both ways in the same step
+                Assert.True(player.LinearVelocity.Y < 0);
+                Assert.Equal(new[] { MessageType.DirectionXChanged, MessageType.DirectionYChanged }, directions.Received.Select(r => r.Key));
             });
         }
 

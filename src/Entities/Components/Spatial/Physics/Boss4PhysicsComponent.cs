@@ -169,7 +169,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 			// Let other components know if we're changing direction
 			if(previousVelocity.X <= 0 && Body.LinearVelocity.X > 0 || previousVelocity.X >= 0 && Body.LinearVelocity.X < 0)
 			{
-				previousVelocity = Body.LinearVelocity;
+				previousVelocity.X = Body.LinearVelocity.X;
 				Entity.MessageManager.SendMessage(MessageType.DirectionXChanged, Body.LinearVelocity.X, this);
 			}
 			if(previousVelocity.Y <= 0 && Body.LinearVelocity.Y > 0 || previousVelocity.Y >= 0 && Body.LinearVelocity.Y < 0)

@@ -175,7 +175,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 
 			if ((previousVelocity.X <= 0.0f && Body.LinearVelocity.X > 0.0f) || (previousVelocity.X >= 0.0f && Body.LinearVelocity.X < 0.0f))
 			{
-				previousVelocity = Body.LinearVelocity;
+				previousVelocity.X = Body.LinearVelocity.X;
 				Entity.MessageManager.SendMessage(MessageType.DirectionXChanged, Body.LinearVelocity.X, this);
 			}
 
