@@ -10,7 +10,7 @@ namespace ParticleManLibrary
 
         public static string GetCleanTimeString(DateTime time)
         {
-            return time.ToString("MM/dd/yyyy HH:mm:ss");
+            return time.ToString("MM/dd/yyyy HH:mm:ss", GameUtilities.CultureInfo);
         }
 
         public static DateTime GetCleanTime(DateTime time)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
@@ -144,6 +145,20 @@ namespace ParticleManLibrary.Tests
             // The milliseconds are cleaned away; the time is a Friday
             Assert.Equal("f6da18e261e8e9f3c334c0bfe0f08d0d",
                 HighScore.GetHash("ms-particle-man-web", "BZA", 7000, new DateTime(2024, 3, 15, 13, 45, 30, 250)));
+
+            // The time sent to the server and hashed is the same on a machine whose dates are written otherwise
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("03/15/2024 13:45:30", HighScore.GetCleanTimeString(new DateTime(2024, 3, 15, 13, 45, 30, 250)));
+                Assert.Equal("f6da18e261e8e9f3c334c0bfe0f08d0d",
+                    HighScore.GetHash("ms-particle-man-web", "BZA", 7000, new DateTime(2024, 3, 15, 13, 45, 30, 250)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
