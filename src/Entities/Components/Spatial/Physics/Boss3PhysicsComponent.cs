@@ -22,7 +22,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
             int left = expressionCalculator.Calculate("PlayLeft");
             Vector2 width = new Vector2(expressionCalculator.Calculate("PlayWidth"), 0);
 
-            bounds = new Vector2(left + 70, width.X - 70);
+            bounds = new Vector2(left + 70, left + width.X - 70);
 
 
             collisionImpulse = componentElement.Attribute("CollisionImpulse") == null ? 10f : 
