@@ -381,6 +381,10 @@ namespace ParticleManLibrary
 			else if(gameSettings.IsFrameRateCounterEnabled)
 				spriteBatch.DrawString(defaultFont, frameRateCounter.GetFrameRateText(), debugPosition, Color.White);
 
+			// Draw the debug message while it is shown
+			if(!string.IsNullOrEmpty(debugMessage))
+				spriteBatch.DrawString(defaultFont, debugMessage, debugPosition, Color.White);
+
 			spriteBatch.End();
 		}
 
@@ -668,7 +672,7 @@ namespace ParticleManLibrary
 		{
 			List<XElement> entities = new List<XElement>();
 			List<XElement> components = new List<XElement>();
-			XmlReader reader = XmlReader.Create(Application.GetResourceStream(new System.Uri("/ParticleManLibrary;component/Content/Xml/Screens/" + filename, System.UriKind.Relative)).Stream);
+			XmlReader reader = XmlReader.Create(Application.GetResourceStream(new System.Uri("/ParticleManLibrary;component/Content/Xml/Screens/" + filename, System.UriKind.Relative)).Stream, new XmlReaderSettings { CloseInput = true });
 			reader.MoveToElement();
 
 			while(reader.Read())

@@ -34,7 +34,7 @@ namespace ParticleManLibrary
                             direction = startingDirection;
                             position = goal.Position;
 
-                            for (int i = 0; i < goal.Siblings.Count; i++)
+                            for (int i = 0; i < goal.Siblings.Count && goal == startingPoint; i++)
                             {
                                 if (startingDirection == WaypointSeekerDirection.Up && goal.Siblings[i].Position.X == position.X && goal.Siblings[i].Position.Y < position.Y)
                                     goal = goal.Siblings[i];

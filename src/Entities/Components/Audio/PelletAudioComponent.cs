@@ -72,7 +72,7 @@ namespace ParticleManLibrary.Entities.Components.Audio
 				}
 			}
 			
-			base.ReceiveMessage(type, data);
+			base.ReceiveBroadcast(type, data);
 		}
 	}
 }

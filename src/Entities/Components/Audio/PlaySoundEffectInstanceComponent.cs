@@ -87,7 +87,11 @@ namespace ParticleManLibrary.Entities.Components.Audio
                         else
                         {
                             song.Volume = 0;
-                            song.Pause();
+                            //a song stopped for good gives back its voice; a paused one keeps it to resume
+                            if ( isStopped )
+                                song.Stop();
+                            else
+                                song.Pause();
                         }
                         isChangingStop = false;
                         isChangingStart = false;
@@ -122,11 +126,11 @@ namespace ParticleManLibrary.Entities.Components.Audio
                     isChangingStart = true;
                     isChangingStop = false;
                 }
-                //else, don't do anything, stop
+                //else, don't start it again, but let a fade out that's still playing finish
                 else
                 {
                     isChangingStart = false;
-                    isChangingStop = false;
+                    isChangingStop = song.State == SoundState.Playing;
                 }
             }
             base.Pause( isPaused );

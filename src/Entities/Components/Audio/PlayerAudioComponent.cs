@@ -115,7 +115,7 @@ namespace ParticleManLibrary.Entities.Components.Audio
                 if (!gameSettings.IsAudioMuted) upgradeSound.Play(0.4f, 0.0f, 0.0f);
 			}
 
-			base.ReceiveMessage(type, data);
+			base.ReceiveBroadcast(type, data);
 		}
 	}
 }

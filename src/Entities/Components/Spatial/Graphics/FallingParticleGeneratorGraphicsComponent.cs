@@ -123,24 +123,24 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 
                     if (settings.Position.X < center.X)
                     {
-                        x = -15 * ((center.X - settings.Position.X) / center.X);
+                        x = -15 * ((center.X - settings.Position.X) / HalfSize.X);
                     }
                     else
                     {
-                        x = 15 * ((settings.Position.X - center.X) / center.X);
+                        x = 15 * ((settings.Position.X - center.X) / HalfSize.X);
                     }
 
                     if (settings.Position.Y < center.Y)
                     {
                         settings.ManualVelocity =
                             new Vector2(x,
-                                -11.25f * ((center.Y - settings.Position.Y) / center.Y));
+                                -11.25f * ((center.Y - settings.Position.Y) / HalfSize.Y));
                     }
                     else
                     {
                         settings.ManualVelocity =
                             new Vector2(x,
-                                11.25f * ((settings.Position.Y - center.Y) / center.Y));
+                                11.25f * ((settings.Position.Y - center.Y) / HalfSize.Y));
                     }
 
                     settings.UseManualVelocity = true;

@@ -109,7 +109,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
                 if (isRumbling)
                 {
                     SpriteBatch.Draw(
-                        Texture,
+                        isFlashing ? MultiTexture.Texture : Texture,
                         position + rumbleAdjust,
                         null,
                         Color,

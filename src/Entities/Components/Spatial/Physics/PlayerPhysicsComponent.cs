@@ -106,7 +106,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 
             Body.BodyType = BodyType.Dynamic;
 			Body.Restitution = restitution;
-            Body.Friction = 0.1f;
+            Body.Friction = friction;
 			Body.FixedRotation = true;
 			Body.CollisionCategories = PhysicsCategory.Player;
             Body.IgnoreGravity = ignoreGravity;
