@@ -59,9 +59,10 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 			if (mergingParticles.Count > 0)
 			{
 				// Pairs that arrive later go in once they too are out, while the earlier ones go in or are done
-				List<Particle> outParticles = mergingParticles.FindAll(x => x.ParticleState == ParticleState.Out);
-				if (outParticles.Count > 0 && !mergingParticles.Exists(x => x.ParticleState == ParticleState.GoingOut))
+				if (mergingParticles.Exists(x => x.ParticleState == ParticleState.Out) && !mergingParticles.Exists(x => x.ParticleState == ParticleState.GoingOut))
 				{
+					List<Particle> outParticles = mergingParticles.FindAll(x => x.ParticleState == ParticleState.Out);
+
 					// The merge place is the top left of where the particles go in
 					Vector2 place = outParticles[0].InPosition;
 					foreach (Particle particle in outParticles)
