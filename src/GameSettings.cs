@@ -52,7 +52,7 @@ namespace ParticleManLibrary
         /// </summary>
         protected void LoadXml()
         {
-            using (XmlReader reader = XmlReader.Create(Application.GetResourceStream(new Uri("/ParticleManLibrary;component/" + filePath, UriKind.Relative)).Stream))
+            using (XmlReader reader = XmlReader.Create(Application.GetResourceStream(new Uri("/ParticleManLibrary;component/" + filePath, UriKind.Relative)).Stream, new XmlReaderSettings { CloseInput = true }))
             {
                 PropertyInfo property;
                 while (!reader.EOF)
