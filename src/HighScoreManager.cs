@@ -111,8 +111,6 @@ namespace ParticleManLibrary
 
 		public void LoadHighScores(int delay)
 		{
-			var time = DateTime.Now;
-
 			highScores = new List<HighScore>();
 
 			// Load high scores.
@@ -153,12 +151,10 @@ namespace ParticleManLibrary
 				highScores = new List<HighScore>();
 
 				var results = e.Result.Split('\n');
-				string item;
 				string[] properties;
 				foreach (var result in results)
 				{
-					item = result;
-					properties = item.Split('\t');
+					properties = result.Split('\t');
 					highScores.Add(new HighScore() { Name = properties[0], Score = int.Parse(properties[1]), Time = DateTime.Parse(properties[2], GameUtilities.CultureInfo) });
 				}
 			}
@@ -186,8 +182,7 @@ namespace ParticleManLibrary
 			string hex = "";
 			foreach (char c in asciiString)
 			{
-				int tmp = c;
-				hex += String.Format("{0:x2}", (uint)Convert.ToUInt32(tmp.ToString()));
+				hex += String.Format("{0:x2}", (int)c);
 			}
 			return hex;
 		}

@@ -186,8 +186,7 @@ namespace ParticleManLibrary.Entities
                 //and re-add the ones we're keeping from the new list
                 foreach (Component c2 in newlist)
                 {
-                    Component newc = c2;
-                    messageListeners[t].Add(newc);
+                    messageListeners[t].Add(c2);
                 }
 
                 //exact same thing as for the message listeners is done for the broadcast listeners
@@ -202,8 +201,7 @@ namespace ParticleManLibrary.Entities
                 broadcastListeners[t].Clear();
                 foreach (Component c2 in newlist)
                 {
-                    Component newc = c2;
-                    broadcastListeners[t].Add(newc);
+                    broadcastListeners[t].Add(c2);
                 }
             }
         }

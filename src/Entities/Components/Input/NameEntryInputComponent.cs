@@ -31,7 +31,7 @@ namespace ParticleManLibrary.Entities.Components.Input
             isDisabled = true;
             isNameEntryActive = false;
 
-            moveAmountMax = (int)(100 * 1.0);
+            moveAmountMax = 100;
 
             moveAmount = 0;
 

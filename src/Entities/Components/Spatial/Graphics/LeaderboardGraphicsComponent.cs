@@ -113,11 +113,11 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 			
 			loadingText = "Downloading high scores...";
 			loadingColor = Multicolor.Parse("255,255,255,500 | 100,100,100,500");
-			loadingPosition = new Vector2((float)expressionCalculator.GetHorizontallyCenteredTextPosition(messageFont, loadingText), (float)expressionCalculator.Calculate("WindowCenterY"));
+			loadingPosition = new Vector2(expressionCalculator.GetHorizontallyCenteredTextPosition(messageFont, loadingText), expressionCalculator.Calculate("WindowCenterY"));
 			
 			problemText = "Error downloading high scores.";
 			problemColor = new Color(255, 0, 0);
-			problemPosition = new Vector2((float)expressionCalculator.GetHorizontallyCenteredTextPosition(messageFont, problemText), (float)expressionCalculator.Calculate("WindowCenterY"));
+			problemPosition = new Vector2(expressionCalculator.GetHorizontallyCenteredTextPosition(messageFont, problemText), expressionCalculator.Calculate("WindowCenterY"));
 			
 			ranks = new List<Display>();
 			scores = new List<Display>();

@@ -139,12 +139,11 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
                 {
                     foreach (string s in colorString.Split('|'))
                     {
-                        string _s = s.Trim();
-                        string[] m = _s.Split(',');
+                        string[] values = s.Trim().Split(',');
                         components.Add(new MulticolorComponent()
                         {
-                            Color = new Color(int.Parse(m[0].Trim()), int.Parse(m[1].Trim()), int.Parse(m[2].Trim())),
-                            TimeSpan = m.Length < 4 ? TimeSpan.Zero : TimeSpan.FromMilliseconds(int.Parse(m[3].Trim()))
+                            Color = new Color(int.Parse(values[0].Trim()), int.Parse(values[1].Trim()), int.Parse(values[2].Trim())),
+                            TimeSpan = values.Length < 4 ? TimeSpan.Zero : TimeSpan.FromMilliseconds(int.Parse(values[3].Trim()))
                         });
                     }
                 }

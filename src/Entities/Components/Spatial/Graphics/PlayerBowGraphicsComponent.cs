@@ -39,8 +39,8 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
             isRumbling = false;
             rumbleAdjust = Vector2.Zero;
 
-            halfWidth = (int)(rectangle.Width / 2);
-            halfHeight = (int)(rectangle.Height / 2);
+            halfWidth = rectangle.Width / 2;
+            halfHeight = rectangle.Height / 2;
 
             // Adjust
             adjustPositive = -1;
@@ -48,8 +48,8 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
             adjustY = -1 * (int)Math.Round(halfHeight * (2 / 9.0));
             minorAdjustX = (int)Math.Round(adjustX * (20 / 35.00));
             position = new Vector2(
-                (int)rectangle.X + (int)(rectangle.Width / 2),
-                (int)rectangle.Y + (int)(rectangle.Height / 2)
+                rectangle.X + rectangle.Width / 2,
+                rectangle.Y + rectangle.Height / 2
                 );
             Adjust(position);
 

@@ -19,7 +19,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
             this.game = game;
             isDone = false;
             particles = new List<Particle>();
-            center = new Vector2((float)expressionCalculator.Calculate("PlayCenterX"), (float)expressionCalculator.Calculate("PlayCenterY"));
+            center = new Vector2(expressionCalculator.Calculate("PlayCenterX"), expressionCalculator.Calculate("PlayCenterY"));
 
             SetTexture("Motion");
         }

@@ -74,7 +74,6 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 			}
 			previousVelocity = initialVelocity;
 			int windowWidth = expressionCalculator.Calculate("WindowWidth");
-            int windowHeight = expressionCalculator.Calculate("WindowHeight");
             int playTop = expressionCalculator.Calculate("PlayTop");
             int playHeight = expressionCalculator.Calculate("PlayHeight");
             minPosition = new Vector2(-(int)HalfSize.X, playTop - (int)HalfSize.Y);
