@@ -670,7 +670,7 @@ namespace ParticleManLibrary
 		/// <returns>The entity and components for this screen</returns>
 		protected IList<XElement> GetEntityElements(string filename)
 		{
-			List<XElement> entities = new List<XElement>();
+			List<XElement> entityElements = new List<XElement>();
 			List<XElement> components = new List<XElement>();
 			XmlReader reader = XmlReader.Create(Application.GetResourceStream(new System.Uri("/ParticleManLibrary;component/Content/Xml/Screens/" + filename, System.UriKind.Relative)).Stream, new XmlReaderSettings { CloseInput = true });
 			reader.MoveToElement();
@@ -702,7 +702,7 @@ namespace ParticleManLibrary
 						if(components.Count > 0)
 						{
 							foreach(XElement component in components)
-								entities.Add(component);
+								entityElements.Add(component);
 						}
 						components = new List<XElement>();
 					}
@@ -731,12 +731,12 @@ namespace ParticleManLibrary
 							if(components.Count > 0)
 							{
 								foreach(XElement component in components)
-									entities.Add(component);
+									entityElements.Add(component);
 							}
 							components = new List<XElement>();
 
 							// Current node is a parent
-							entities.Add(tempNode);
+							entityElements.Add(tempNode);
 						}
 						else
 						{
@@ -752,7 +752,7 @@ namespace ParticleManLibrary
 							else
 							{
 								// Put it in parent
-								entities[entities.Count - 1].Elements.Add(tempNode);
+								entityElements[entityElements.Count - 1].Elements.Add(tempNode);
 							}
 						}
 					}
@@ -770,10 +770,10 @@ namespace ParticleManLibrary
 			if(components.Count > 0)
 			{
 				foreach(XElement component in components)
-					entities.Add(component);
+					entityElements.Add(component);
 			}
 
-			return entities;
+			return entityElements;
 		}
 	}
 

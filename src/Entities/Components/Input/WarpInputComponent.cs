@@ -8,15 +8,15 @@ namespace ParticleManLibrary.Entities.Components.Input {
     public class WarpInputComponent : Component {
 
         protected Game game;
-        protected TimeSpan continueMax;
-        protected TimeSpan continueElapsed;
+        protected TimeSpan holdMax;
+        protected TimeSpan holdElapsed;
 
         public WarpInputComponent(Entity entity, XElement componentElement, Game game) : base(entity, componentElement) {
 
             this.game = game;
 
-            continueMax = TimeSpan.FromSeconds(3);
-            continueElapsed = TimeSpan.Zero;
+            holdMax = TimeSpan.FromSeconds(3);
+            holdElapsed = TimeSpan.Zero;
         }
 
         protected override void OnUpdate(SimpleGameTime gameTime) {
@@ -25,13 +25,13 @@ namespace ParticleManLibrary.Entities.Components.Input {
                 return;
 
             if (GetPressedState()) {
-                continueElapsed += gameTime.ElapsedGameTime;
-                if (continueElapsed >= continueMax) {
+                holdElapsed += gameTime.ElapsedGameTime;
+                if (holdElapsed >= holdMax) {
                     Entity.MessageManager.SendBroadcast(MessageType.GoToScreen, 998);
                 }
             }
             else {
-                continueElapsed = TimeSpan.Zero;
+                holdElapsed = TimeSpan.Zero;
             }
         }
 
@@ -41,7 +41,7 @@ namespace ParticleManLibrary.Entities.Components.Input {
         }
 
         public override void Pause(bool isPaused) {
-            continueElapsed = TimeSpan.Zero;
+            holdElapsed = TimeSpan.Zero;
             base.Pause(isPaused);
         }
     }

@@ -43,9 +43,9 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
         /// <summary>
         /// How much to change betweenMax and velocity with each iteration.
         /// </summary>
-        protected TimeSpan incremementMax;
+        protected TimeSpan incrementMax;
 
-        protected TimeSpan incremementElapsed;
+        protected TimeSpan incrementElapsed;
 
         protected float velocityFactor = 1;
 
@@ -75,8 +75,8 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 
             slowing = false;
 
-            incremementMax = TimeSpan.FromMilliseconds(GameUtilities.BaseFrameLength);
-            incremementElapsed = TimeSpan.Zero;
+            incrementMax = TimeSpan.FromMilliseconds(GameUtilities.BaseFrameLength);
+            incrementElapsed = TimeSpan.Zero;
 
             done = false;
 
@@ -87,11 +87,11 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
         {
             if (slowing)
             {
-                incremementElapsed += gameTime.ElapsedGameTime;
+                incrementElapsed += gameTime.ElapsedGameTime;
 
-                if (incremementElapsed >= incremementMax)
+                if (incrementElapsed >= incrementMax)
                 {
-                    incremementElapsed = TimeSpan.Zero;
+                    incrementElapsed = TimeSpan.Zero;
 
                     velocityFactor -= 0.005f;
                     if (velocityFactor <= 0) velocityFactor = 0;

@@ -33,9 +33,9 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
         {
             multiTextureComponents = new List<MultiTextureComponent>();
         }
-        public MultiTexture( IList<MultiTextureComponent> multicolorComponents )
+        public MultiTexture( IList<MultiTextureComponent> multiTextureComponents )
         {
-            this.multiTextureComponents = multicolorComponents;
+            this.multiTextureComponents = multiTextureComponents;
         }
         #endregion Constructors
 

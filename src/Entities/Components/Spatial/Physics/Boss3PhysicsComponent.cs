@@ -57,14 +57,14 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Physics
         {
             if (fixtureB.CollisionCategories == PhysicsCategory.Player)
             {
-                float ni = 0;
+                float maxImpulse = 0;
 
                 for (int i = 0; i < contact.Manifold.PointCount; i++)
                 {
-                    ni = Math.Max(ni, contact.Manifold.Points[i].NormalImpulse);
+                    maxImpulse = Math.Max(maxImpulse, contact.Manifold.Points[i].NormalImpulse);
                 }
 
-                if (ni >= collisionImpulse)
+                if (maxImpulse >= collisionImpulse)
                 {
                     Entity.MessageManager.SendMessage(MessageType.Collision, null, this);
                 }
