@@ -70,7 +70,7 @@ namespace ParticleManLibrary.Entities.Components.Audio
                     collisionSounds[soundIndex - 1].Play(0.5f, 0.0f, 0.0f);
                     soundIndex++;
                     if (soundIndex > soundCount) soundIndex = 1;
-                    if (!gameSettings.IsAudioMuted) collisionSoundThud.Play(0.5f, 0.0f, 0.0f);
+                    collisionSoundThud.Play(0.5f, 0.0f, 0.0f);
                 }
             }
 

@@ -164,10 +164,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
 
         public override void ReceiveBroadcast(MessageType type, object data)
         {
-            if (type == MessageType.PlayerPositionChanged)
-            {
-            }
-            else if (type == MessageType.Event)
+            if (type == MessageType.Event)
             {
                 if ((string)data == "PreComplete")
                 {

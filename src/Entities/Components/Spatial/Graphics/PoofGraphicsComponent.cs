@@ -31,7 +31,7 @@ namespace ParticleManLibrary.Entities.Components.Spatial.Graphics
             // Update Particles
             if (particles.Count > 0)
             {
-                for (int i = particles.Count - 1; !(i < 0); i--) if (particles[i].IsDead) particles.RemoveAt(i);
+                for (int i = particles.Count - 1; i >= 0; i--) if (particles[i].IsDead) particles.RemoveAt(i);
                 foreach (Particle particle in particles) particle.Update(gameTime);
             }
 

@@ -11,7 +11,6 @@ using FarseerPhysics.Factories;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Dynamics.Contacts;
 using FarseerPhysics.Collision;
-using FarseerPhysics.Factories;
 
 namespace ParticleManLibrary.Entities.Components.Spatial.Physics
 {
